@@ -1,0 +1,265 @@
+// A plain stand-in for the host's SDK: the base of its pages, its sidebar and start page, its
+// dialogs and texts, and the part of the host that loads a plug-in and opens its pages.
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Media;
+using Nero.Framework.MediaLibrary;
+using Nero.License;
+using Olymp.Sdk.ViewModels;
+
+namespace Olymp.Sdk
+{
+    /// <summary>
+    /// The contract a plug-in exports; the host calls Initialize once its main window shows.
+    /// </summary>
+    public interface IPlugin
+    {
+        void Initialize();
+    }
+
+    /// <summary>
+    /// Loads a plug-in's parts through MEF and opens the pages that they name.
+    /// </summary>
+    public class PluginHost
+    {
+        private readonly CompositionContainer container;
+
+        public PluginHost(Assembly plugin)
+        {
+            Type[] types;
+            try
+            {
+                types = plugin.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Where WPF is missing, the types that need it don't load; the rest still do.
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+
+            container = new CompositionContainer(new TypeCatalog(types));
+        }
+
+        public T GetExport<T>()
+        {
+            return container.GetExportedValue<T>();
+        }
+
+        public MainViewModelBase Open(ViewModelProxy proxy)
+        {
+            var page = container.GetExportedValue<MainViewModelBase>(proxy.ViewMode);
+            page.Activate();
+            return page;
+        }
+    }
+}
+
+namespace Olymp.Sdk.ViewModels
+{
+    public abstract class MainViewModelBase : INotifyPropertyChanged, IDisposable
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public abstract string Title { get; }
+
+        public abstract bool HasTaskbarCenterButtonCutout { get; }
+
+        public abstract bool HasTaskbarMenuButtonCutout { get; }
+
+        public abstract bool IsBackNavigationSupported { get; }
+
+        public abstract bool IsBrowsingView { get; }
+
+        protected abstract LibraryAdapter LibraryAdapter { get; }
+
+        /// <summary>
+        /// Called by the host when the page is shown.
+        /// </summary>
+        public void Activate()
+        {
+            OnActivated();
+        }
+
+        /// <summary>
+        /// Called by the host when the page is left.
+        /// </summary>
+        public void Deactivate()
+        {
+            OnDeactivated();
+        }
+
+        /// <summary>
+        /// Called by the host when an app-store serial number was activated.
+        /// </summary>
+        public void ReportAppStoreSerialNumberActivated(ActivationEventArgs e)
+        {
+            OnAppStoreSerialNumberActivated(e);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void OnAppStoreSerialNumberActivated(ActivationEventArgs e)
+        {
+        }
+
+        protected virtual void OnActivated()
+        {
+        }
+
+        protected virtual void OnDeactivated()
+        {
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        protected void ReportPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+
+    /// <summary>
+    /// Names the view mode of the page that the host opens.
+    /// </summary>
+    public class ViewModelProxy
+    {
+        public ViewModelProxy(string viewMode)
+        {
+            ViewMode = viewMode;
+        }
+
+        public string ViewMode { get; }
+    }
+
+    public class SidebarCategory
+    {
+        private readonly string id;
+
+        public SidebarCategory(string id, string title, string iconUri, ViewModelProxy proxy)
+        {
+            this.id = id;
+            Title = title;
+            Proxy = proxy;
+        }
+
+        public string Title { get; }
+
+        public ViewModelProxy Proxy { get; }
+
+        public bool IsChildlessRoot { get; set; }
+
+        public virtual string AutomationId
+        {
+            get
+            {
+                return id;
+            }
+        }
+    }
+
+    public class StartPageTask
+    {
+        public StartPageTask(string text, string toolTip, ViewModelProxy proxy)
+        {
+            Text = text;
+            ToolTip = toolTip;
+            Proxy = proxy;
+        }
+
+        public string Text { get; }
+
+        public string ToolTip { get; }
+
+        public ViewModelProxy Proxy { get; }
+    }
+}
+
+namespace Olymp.Sdk.Attributes
+{
+    /// <summary>
+    /// Exports a page under the view mode or contract name that opens it.
+    /// </summary>
+    public class ExportViewModelAttribute : ExportAttribute
+    {
+        public ExportViewModelAttribute(string contractName)
+            : base(contractName, typeof(MainViewModelBase))
+        {
+        }
+    }
+}
+
+namespace Olymp.Sdk.Dialogs
+{
+    /// <summary>
+    /// Writes each message to the console; a question gets its default answer.
+    /// </summary>
+    public static class UXMessageBox
+    {
+        public static void Show(string text)
+        {
+            Console.WriteLine(text);
+        }
+
+        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, ImageSource icon, MessageBoxResult defaultResult)
+        {
+            Console.WriteLine(caption + ": " + text);
+            return defaultResult;
+        }
+    }
+}
+
+namespace Olymp.Sdk.Resources
+{
+    public static class Strings
+    {
+        public const string IDS_CANNOT_CLOSE_CANNOT_ABORT = "A disc copy is running and can't be cancelled now. Wait until it ends.";
+        public const string IDS_CANNOT_CLOSE_BUT_CAN_ABORT = "A disc copy is running. Cancel it?";
+        public const string IDS_BURNING_ROM_APP_NOT_OPENED = "The burning application could not be opened.";
+    }
+}
+
+namespace Olymp.Sdk.Helper
+{
+    public enum WebLinkId
+    {
+        DiscCopyAdvertiseUpgradeButtonGeneric,
+        DiscCopyAdvertiseGraphicGeneric
+    }
+
+    public static class WebLinkHelper
+    {
+        /// <summary>
+        /// The stand-in opens no browser: it writes the link it would open.
+        /// </summary>
+        public static void AdvertiseAdvancedBurnFeatures(WebLinkId linkId)
+        {
+            Console.WriteLine("Web link: " + linkId);
+        }
+    }
+
+    /// <summary>
+    /// The separate burning application is not installed here, so it can't be launched.
+    /// </summary>
+    public static class SolutionExplorerHelper
+    {
+        public static bool IsNeroBurningROMInstalled()
+        {
+            return false;
+        }
+
+        public static bool LaunchNeroBurningROM(string[] arguments)
+        {
+            return false;
+        }
+    }
+}
