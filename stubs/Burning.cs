@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Nero.Framework.Burn.ViewModel;
 
 namespace Olymp.Sdk.Burning
 {
@@ -13,7 +12,7 @@ namespace Olymp.Sdk.Burning
     {
         public static readonly BurnEngine Engine = new BurnEngine();
 
-        // The model that a BurnContext is created for; the stand-in has one engine only.
+        // The stand-in's contexts need no model of their own.
         public static BurnEngine Model { get { return Engine; } }
     }
 
@@ -24,9 +23,7 @@ namespace Olymp.Sdk.Burning
             All
         }
 
-        /// <summary>
-        /// The drives that the host registers.
-        /// </summary>
+        // The drives that the host registers.
         public List<OpticalDevice> Devices { get; } = new List<OpticalDevice>();
 
         public IEnumerable OpticalDevicesViewFactory(DevicesFilterMode mode, bool includeImageRecorders)
@@ -51,9 +48,6 @@ namespace Olymp.Sdk.Burning
     {
         private Disc currentDiscInDrive;
 
-        /// <summary>
-        /// Raised when a disc is inserted or removed.
-        /// </summary>
         public event EventHandler CurrentDiscChanged;
 
         public bool IsImageRecorder { get; set; }
@@ -74,10 +68,7 @@ namespace Olymp.Sdk.Burning
         }
     }
 
-    /// <summary>
-    /// A disc whose data is the file at FilePath: one session and one track while that file has
-    /// data, none while it is blank.
-    /// </summary>
+    // A disc whose data is the file at FilePath: one session and one track unless it is blank.
     public class Disc
     {
         public Disc(MediaType mediaType, long capacity, string filePath)
@@ -160,24 +151,19 @@ namespace Nero.Framework.Burn.ViewModel
 
     public class BurnActions
     {
+        public readonly BurnAction Eject;
+        public readonly BurnAction DataIso;
+        public readonly BurnAction Burn;
+
         public BurnActions(BurnContext context)
         {
             Eject = new BurnAction(context, ActionType.Eject, SubBurnPhase.Idle, null, null);
             DataIso = new BurnAction(context, ActionType.DataIso, SubBurnPhase.ReadDataIsoFile, () => context.SourceDevice.CurrentDiscInDrive.FilePath, () => context.ImageFile);
             Burn = new BurnAction(context, ActionType.Burn, SubBurnPhase.Burning, () => context.ImageFile, () => context.TargetDevice.CurrentDiscInDrive.FilePath);
         }
-
-        public BurnAction Eject { get; }
-
-        public BurnAction DataIso { get; }
-
-        public BurnAction Burn { get; }
     }
 
-    /// <summary>
-    /// Copies the file that source names to the file that target names in chunks, or, with no
-    /// source, takes the disc out of the context's target drive.
-    /// </summary>
+    // Copies the file that source names to the one that target names, or with no source, ejects.
     public class BurnAction
     {
         private const int ChunkSize = 64 * 1024;
@@ -197,14 +183,9 @@ namespace Nero.Framework.Burn.ViewModel
             this.target = target;
         }
 
-        /// <summary>
-        /// Raised with the percent done after each chunk.
-        /// </summary>
         public event Action<int> ProgressChanged;
 
-        /// <summary>
-        /// Raised with true when the action succeeded, false when it failed or was aborted.
-        /// </summary>
+        // False when the action failed or was aborted.
         public event Action<bool> Completed;
 
         public ActionType ActionType { get; }

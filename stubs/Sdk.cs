@@ -14,17 +14,13 @@ using Olymp.Sdk.ViewModels;
 
 namespace Olymp.Sdk
 {
-    /// <summary>
-    /// The contract a plug-in exports; the host calls Initialize once its main window shows.
-    /// </summary>
+    // The contract a plug-in exports; the host calls Initialize once its main window shows.
     public interface IPlugin
     {
         void Initialize();
     }
 
-    /// <summary>
-    /// Loads a plug-in's parts through MEF and opens the pages that they name.
-    /// </summary>
+    // Loads a plug-in's parts through MEF and opens the pages that they name.
     public class PluginHost
     {
         private readonly CompositionContainer container;
@@ -77,28 +73,14 @@ namespace Olymp.Sdk.ViewModels
 
         protected abstract LibraryAdapter LibraryAdapter { get; }
 
-        /// <summary>
-        /// Called by the host when the page is shown.
-        /// </summary>
         public void Activate()
         {
             OnActivated();
         }
 
-        /// <summary>
-        /// Called by the host when the page is left.
-        /// </summary>
         public void Deactivate()
         {
             OnDeactivated();
-        }
-
-        /// <summary>
-        /// Called by the host when an app-store serial number was activated.
-        /// </summary>
-        public void ReportAppStoreSerialNumberActivated(ActivationEventArgs e)
-        {
-            OnAppStoreSerialNumberActivated(e);
         }
 
         public void Dispose()
@@ -128,9 +110,6 @@ namespace Olymp.Sdk.ViewModels
         }
     }
 
-    /// <summary>
-    /// Names the view mode of the page that the host opens.
-    /// </summary>
     public class ViewModelProxy
     {
         public ViewModelProxy(string viewMode)
@@ -148,11 +127,8 @@ namespace Olymp.Sdk.ViewModels
         public SidebarCategory(string id, string title, string iconUri, ViewModelProxy proxy)
         {
             this.id = id;
-            Title = title;
             Proxy = proxy;
         }
-
-        public string Title { get; }
 
         public ViewModelProxy Proxy { get; }
 
@@ -186,9 +162,6 @@ namespace Olymp.Sdk.ViewModels
 
 namespace Olymp.Sdk.Attributes
 {
-    /// <summary>
-    /// Exports a page under the view mode or contract name that opens it.
-    /// </summary>
     public class ExportViewModelAttribute : ExportAttribute
     {
         public ExportViewModelAttribute(string contractName)
@@ -200,9 +173,7 @@ namespace Olymp.Sdk.Attributes
 
 namespace Olymp.Sdk.Dialogs
 {
-    /// <summary>
-    /// Writes each message to the console; a question gets its default answer.
-    /// </summary>
+    // Writes each message to the console; a question gets its default answer.
     public static class UXMessageBox
     {
         public static void Show(string text)
@@ -222,9 +193,9 @@ namespace Olymp.Sdk.Resources
 {
     public static class Strings
     {
-        public const string IDS_CANNOT_CLOSE_CANNOT_ABORT = "A disc copy is running and can't be cancelled now. Wait until it ends.";
-        public const string IDS_CANNOT_CLOSE_BUT_CAN_ABORT = "A disc copy is running. Cancel it?";
-        public const string IDS_BURNING_ROM_APP_NOT_OPENED = "The burning application could not be opened.";
+        public const string IDS_CANNOT_CLOSE_CANNOT_ABORT = "A copy runs and can't be cancelled now.";
+        public const string IDS_CANNOT_CLOSE_BUT_CAN_ABORT = "A copy runs. Cancel it?";
+        public const string IDS_BURNING_ROM_APP_NOT_OPENED = "The burning application didn't open.";
     }
 }
 
@@ -238,18 +209,13 @@ namespace Olymp.Sdk.Helper
 
     public static class WebLinkHelper
     {
-        /// <summary>
-        /// The stand-in opens no browser: it writes the link it would open.
-        /// </summary>
         public static void AdvertiseAdvancedBurnFeatures(WebLinkId linkId)
         {
             Console.WriteLine("Web link: " + linkId);
         }
     }
 
-    /// <summary>
-    /// The separate burning application is not installed here, so it can't be launched.
-    /// </summary>
+    // The separate burning application is not installed here.
     public static class SolutionExplorerHelper
     {
         public static bool IsNeroBurningROMInstalled()

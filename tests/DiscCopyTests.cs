@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
-using System.Linq;
+using Nero.Framework.Burn.ViewModel;
+using Olymp.Plugins.DiscCopy.Properties;
 using Olymp.Plugins.DiscCopy.Resources;
 using Olymp.Plugins.DiscCopy.ViewModels;
 using Olymp.Sdk;
@@ -12,21 +14,145 @@ namespace Olymp.Plugins.DiscCopy.Tests
 {
     public class DiscCopyTests
     {
+        private const string SkipWarningOnCancel = "SkipWarningOnCancel";
+
         [Fact]
         public void CopiesTheSourceDiscToABlankDiscInAnotherDrive()
         {
-            var source = Drive(new Disc(MediaType.DVD, 1 << 20, DataFile(200000)));
-            var target = Drive(new Disc(MediaType.DVD, 1 << 20, Path.GetTempFileName()));
+            var source = Drive(NewDisc(200000));
+            var target = Drive(NewDisc(0));
             var page = OpenPage(source, target);
             var operation = page.DiscCopyOperation;
             operation.TargetDevice = target;
+            var leftover = Path.GetTempFileName();
+            Settings.Default.LastTempFiles = new StringCollection() { leftover };
 
             operation.CopyCommand.Execute(null);
 
             Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_COPY_SUCCESSFUL, operation.InfoMessage);
             Assert.Equal(File.ReadAllBytes(source.CurrentDiscInDrive.FilePath), File.ReadAllBytes(target.CurrentDiscInDrive.FilePath));
-            Assert.False(File.Exists(operation.BurnContext.ImageFile));
+            Assert.False(File.Exists(leftover) || File.Exists(operation.BurnContext.ImageFile));
+            Assert.Empty(Settings.Default.LastTempFiles);
             Assert.True(page.CanFadeInfoMessage);
+
+            page.Deactivate();
+            page.Activate();
+            Assert.Null(operation.InfoMessage);
+            Assert.Equal(0, operation.CurrentProgress);
+        }
+
+        [Fact]
+        public void EachFurtherCopyWaitsForABlankDisc()
+        {
+            var source = Drive(NewDisc(100000));
+            var target = Drive(NewDisc(0));
+            var firstCopy = target.CurrentDiscInDrive;
+            var operation = OpenPage(source, target).DiscCopyOperation;
+            operation.TargetDevice = target;
+            operation.NumberOfCopies = 2;
+
+            operation.CopyCommand.Execute(null);
+            Assert.Null(target.CurrentDiscInDrive);
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_WAITING_FOR_TARGET_DISC, operation.InfoMessage);
+
+            target.CurrentDiscInDrive = NewDisc(10);
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_NOT_WRITABLE, operation.InfoMessage);
+
+            target.CurrentDiscInDrive = NewDisc(0);
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_COPY_SUCCESSFUL, operation.InfoMessage);
+            var data = File.ReadAllBytes(source.CurrentDiscInDrive.FilePath);
+            Assert.Equal(data, File.ReadAllBytes(firstCopy.FilePath));
+            Assert.Equal(data, File.ReadAllBytes(target.CurrentDiscInDrive.FilePath));
+        }
+
+        [Theory]
+        [InlineData(-1L, 0L, MediaType.DVD, "INSERT_SOURCE_DISC")]
+        [InlineData(0L, 0L, MediaType.DVD, "ERROR_DISC_EMPTY_SOURCE")]
+        [InlineData(1L << 42, 0L, MediaType.DVD, "ERROR_NOT_ENOUGH_SPACE_FOR_TEMP_IMAGE")]
+        [InlineData(10L, -1L, MediaType.DVD, "INSERT_TARGET_DISC")]
+        [InlineData(10L, 10L, MediaType.DVD, "ERROR_DISC_NOT_WRITABLE")]
+        [InlineData(10L, 0L, MediaType.CD, "ERROR_DISC_FORMAT_IS_INCOMPATIBLE")]
+        [InlineData(1L << 21, 0L, MediaType.DVD, "ERROR_DISC_LOWER_CAPACITY")]
+        public void RefusesDiscsThatDontFitBeforeReading(long sourceLength, long targetLength, MediaType targetType, string message)
+        {
+            var target = Drive(NewDisc(targetLength, targetType));
+            var operation = OpenPage(Drive(NewDisc(sourceLength)), target).DiscCopyOperation;
+            operation.TargetDevice = target;
+
+            operation.CopyCommand.Execute(null);
+
+            Assert.Equal(Strings.ResourceManager.GetString("IDS_DISCCOPYPLUGIN_" + message), operation.InfoMessage);
+            Assert.False(operation.IsActive);
+        }
+
+        [Fact]
+        public void AnUnreadableSourceEndsTheCopyWithoutBurning()
+        {
+            var source = Drive(NewDisc(10));
+            var target = Drive(NewDisc(0));
+            var operation = OpenPage(source, target).DiscCopyOperation;
+            operation.TargetDevice = target;
+            // The disc turns unreadable once the checks have passed.
+            operation.PropertyChanged += (sender, e) => File.Delete(source.CurrentDiscInDrive.FilePath);
+
+            operation.CopyCommand.Execute(null);
+
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_NOT_READABLE_OR_COPY_PROTECTED, operation.InfoMessage);
+            Assert.Equal(0, target.CurrentDiscInDrive.Size);
+        }
+
+        // Eject stands for the wait for a blank disc, which is cancelled before one is inserted.
+        [Theory]
+        [InlineData(ActionType.DataIso, "COPY_USER_ABORT")]
+        [InlineData(ActionType.Eject, "BURN_USER_ABORT")]
+        [InlineData(ActionType.Burn, "BURN_USER_ABORT")]
+        public void CancelEndsTheCopy(ActionType cancelledAction, string message)
+        {
+            var drive = Drive(NewDisc(300000));
+            var operation = OpenPage(drive).DiscCopyOperation;
+            operation.PropertyChanged += (sender, e) =>
+            {
+                if (operation.CurrentProgress > 0 && operation.BurnContext.CurrentAction.ActionType == cancelledAction)
+                {
+                    operation.CancelCommand.Execute(SkipWarningOnCancel);
+                }
+            };
+
+            operation.CopyCommand.Execute(null);
+            if (cancelledAction == ActionType.Eject)
+            {
+                operation.CancelCommand.Execute(SkipWarningOnCancel);
+            }
+
+            drive.CurrentDiscInDrive = NewDisc(0);
+
+            Assert.Equal(Strings.ResourceManager.GetString("IDS_DISCCOPYPLUGIN_" + message), operation.InfoMessage);
+            Assert.False(operation.CancelCommand.CanExecute(null));
+            Assert.False(File.Exists(operation.BurnContext.ImageFile));
+        }
+
+        [Fact]
+        public void TheStartPageTaskOpensThePageThatSaysThereIsNoDrive()
+        {
+            BurnApi.Engine.Devices.Clear();
+            var host = new PluginHost(typeof(DiscCopyViewModel).Assembly);
+            var operation = ((DiscCopyViewModel)host.Open(host.GetExport<StartPageTask>().Proxy)).DiscCopyOperation;
+
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_NO_DRIVES, operation.InfoMessage);
+            Assert.False(operation.CopyCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheBurningApplicationThatIsNotInstalledIsReportedUnopened()
+        {
+            var page = OpenPage();
+            var output = new StringWriter();
+            Console.SetOut(output);
+
+            page.EditWithBurningRomCommand.Execute(null);
+
+            Assert.False(page.EditWithBurningRomCommand.CanExecute(null));
+            Assert.Contains(Sdk.Resources.Strings.IDS_BURNING_ROM_APP_NOT_OPENED, output.ToString());
         }
 
         private static OpticalDevice Drive(Disc disc)
@@ -34,11 +160,23 @@ namespace Olymp.Plugins.DiscCopy.Tests
             return new OpticalDevice() { CurrentDiscInDrive = disc };
         }
 
-        private static string DataFile(int length)
+        // A disc of 1 MB capacity, whose file holds length bytes; null for a negative length.
+        private static Disc NewDisc(long length, MediaType mediaType = MediaType.DVD)
         {
+            if (length < 0)
+            {
+                return null;
+            }
+
             var path = Path.GetTempFileName();
-            File.WriteAllBytes(path, Enumerable.Range(0, length).Select(i => (byte)i).ToArray());
-            return path;
+            using (var file = File.OpenWrite(path))
+            {
+                var data = Guid.NewGuid().ToByteArray();
+                file.Write(data, 0, (int)Math.Min(length, data.Length));
+                file.SetLength(length);
+            }
+
+            return new Disc(mediaType, 1 << 20, path);
         }
 
         private static DiscCopyViewModel OpenPage(params OpticalDevice[] drives)

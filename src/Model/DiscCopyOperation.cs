@@ -18,9 +18,7 @@ using Olymp.Sdk.Dialogs;
 namespace Olymp.Plugins.DiscCopy.Model
 {
     /// <summary>
-    /// Copies the disc in the source drive: it is read into a temporary image, which is then
-    /// burnt once for each copy asked. When the target is the source drive, the source disc is
-    /// ejected and a blank one awaited; each further copy awaits a blank disc the same way.
+    /// Copies the source disc: reads it into a temporary image, then burns that once a copy.
     /// </summary>
     public class DiscCopyOperation : INotifyPropertyChanged, IDisposable
     {
@@ -69,9 +67,6 @@ namespace Olymp.Plugins.DiscCopy.Model
 
         public ICommand CancelCommand { get; }
 
-        /// <summary>
-        /// The context of the running or last copy.
-        /// </summary>
         public BurnContext BurnContext { get; private set; }
 
         public OpticalDevice SourceDevice
@@ -211,7 +206,7 @@ namespace Olymp.Plugins.DiscCopy.Model
                 return;
             }
 
-            // Listed before reading, so that the image is deleted even if the host dies.
+            // Listed before reading, so that a copy that never ends leaves no image behind.
             var imageFile = Path.GetTempFileName();
             Settings.Default.LastTempFiles.Add(imageFile);
             Settings.Default.Save();
