@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using Nero.Framework.Burn.ViewModel;
+using Nero.License;
 using Olymp.Plugins.DiscCopy.Properties;
 using Olymp.Plugins.DiscCopy.Resources;
 using Olymp.Plugins.DiscCopy.ViewModels;
@@ -153,6 +154,53 @@ namespace Olymp.Plugins.DiscCopy.Tests
 
             Assert.False(page.EditWithBurningRomCommand.CanExecute(null));
             Assert.Contains(Sdk.Resources.Strings.IDS_BURNING_ROM_APP_NOT_OPENED, output.ToString());
+        }
+
+        // The test's handler runs before the page's, so that reading never advertises and burning
+        // runs in burnPhase.
+        [Theory]
+        [InlineData(false, SubBurnPhase.Burning, false)]
+        [InlineData(true, SubBurnPhase.Idle, false)]
+        [InlineData(true, SubBurnPhase.Burning, true)]
+        public void AdvertisesWhenLicensedAndBurning(bool licensed, SubBurnPhase burnPhase, bool advertised)
+        {
+            var target = Drive(NewDisc(0));
+            var page = OpenPage(Drive(NewDisc(200000)), target);
+            var operation = page.DiscCopyOperation;
+            operation.TargetDevice = target;
+            page.Deactivate();
+            operation.PropertyChanged += (sender, e) =>
+            {
+                var context = operation.BurnContext;
+                if (e.PropertyName == nameof(operation.CurrentProgress) && context.CurrentAction != null)
+                {
+                    context.CurrentSubBurnPhase = context.CurrentAction.ActionType == ActionType.Burn ? burnPhase : SubBurnPhase.Idle;
+                }
+            };
+            page.Activate();
+            LicenseHelper.AvailableFeatures.Clear();
+            if (licensed)
+            {
+                LicenseHelper.AvailableFeatures.Add(LicenseLimitationId.ModeElementaryBurnAdvancedDef);
+            }
+
+            operation.CopyCommand.Execute(null);
+
+            Assert.Equal(advertised, page.IsAdvertiseAdvancedCopyFeaturesActive);
+            Assert.Equal(licensed, page.LookingForAdvancedCopyFeaturesCommand.CanExecute(null));
+            LicenseHelper.AvailableFeatures.Clear();
+        }
+
+        [Theory]
+        [InlineData(true, DiscRecognitionStatus.Ready, 0L, "Image disc")]
+        [InlineData(false, DiscRecognitionStatus.Updating, 0L, "Analyzing...")]
+        [InlineData(false, DiscRecognitionStatus.Ready, 0L, "DVD Empty")]
+        [InlineData(false, DiscRecognitionStatus.Ready, 10L, "DVD Non empty")]
+        public void ToDebugInfoAppendsTheDriveState(bool isImageRecorder, DiscRecognitionStatus status, long length, string label)
+        {
+            var name = "Drive: ";
+            new OpticalDevice() { IsImageRecorder = isImageRecorder, DiscRecognitionStatus = status, CurrentDiscInDrive = NewDisc(length) }.ToDebugInfo(ref name);
+            Assert.Equal("Drive: " + label, name);
         }
 
         private static OpticalDevice Drive(Disc disc)

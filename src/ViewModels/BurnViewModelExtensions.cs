@@ -32,7 +32,7 @@ namespace Olymp.Plugins.DiscCopy.ViewModels
         /// Appends a state label to name. Image recorders and discs still being analyzed get fixed
         /// text and stop there. Only a Ready disc adds its media type and Empty or Non empty.
         /// </summary>
-        public static void ToDebugInfo(this OpticalDevice device, string name)
+        public static void ToDebugInfo(this OpticalDevice device, ref string name)
         {
             if (device == null)
             {

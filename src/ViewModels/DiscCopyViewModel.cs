@@ -200,9 +200,8 @@ namespace Olymp.Plugins.DiscCopy.ViewModels
             {
                 if (DiscCopyOperation.IsActive && DiscCopyOperation.BurnContext.CurrentAction != null)
                 {
-                    // Because && binds tighter than ||, the sub-phase filter applies only to
-                    // DataIso. Burn actions qualify in any sub-phase.
-                    if (ActionType.Burn == DiscCopyOperation.BurnContext.CurrentAction.ActionType || DiscCopyOperation.BurnContext.CurrentAction.ActionType == ActionType.DataIso
+                    // Burn and DataIso actions alike qualify only in the sub-phases of the set.
+                    if ((ActionType.Burn == DiscCopyOperation.BurnContext.CurrentAction.ActionType || DiscCopyOperation.BurnContext.CurrentAction.ActionType == ActionType.DataIso)
                         && subBurnPhaseShowAdvertisement.Contains(DiscCopyOperation.BurnContext.CurrentSubBurnPhase))
                     {
                         if (DiscCopyOperation.CurrentProgress > 1)
