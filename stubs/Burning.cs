@@ -1,5 +1,4 @@
-// A plain stand-in for the host's burn engine: drives are registered by the host, each disc keeps
-// its data in a file, and the actions copy those files on the calling thread.
+// A plain stand-in for the host's burn engine: each disc keeps its data in a file.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ namespace Olymp.Sdk.Burning
     {
         public static readonly BurnEngine Engine = new BurnEngine();
 
-        // The stand-in's contexts need no model of their own.
         public static BurnEngine Model { get { return Engine; } }
     }
 

@@ -1,5 +1,4 @@
-// A plain stand-in for the host's libraries: commands, sequence helpers, licensing and the media
-// library.
+// A plain stand-in for the host's libraries.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,10 +53,7 @@ namespace Nero.License
     {
     }
 
-    /// <summary>
-    /// Answers as for an unpaid licence: no feature available, every limitation visible. Only a
-    /// test adds to AvailableFeatures.
-    /// </summary>
+    // An unpaid licence: no feature is available until a test adds it.
     public static class LicenseHelper
     {
         public static readonly HashSet<LicenseLimitationId> AvailableFeatures = new HashSet<LicenseLimitationId>();
@@ -76,9 +72,7 @@ namespace Nero.License
 
 namespace Nero.Framework.MediaLibrary
 {
-    /// <summary>
-    /// The host's access to its media library, which this plug-in doesn't use.
-    /// </summary>
+    // The host's media library, which this plug-in doesn't use.
     public class LibraryAdapter
     {
     }

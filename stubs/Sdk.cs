@@ -1,5 +1,4 @@
-// A plain stand-in for the host's SDK: the base of its pages, its sidebar and start page, its
-// dialogs and texts, and the part of the host that loads a plug-in and opens its pages.
+// A plain stand-in for the host's SDK, and for the part of the host that loads a plug-in.
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
@@ -120,13 +119,11 @@ namespace Olymp.Sdk.ViewModels
         public string ViewMode { get; }
     }
 
-    public class SidebarCategory
+    // The stand-in shows no sidebar: it keeps only what opens the page.
+    public abstract class SidebarCategory
     {
-        private readonly string id;
-
         public SidebarCategory(string id, string title, string iconUri, ViewModelProxy proxy)
         {
-            this.id = id;
             Proxy = proxy;
         }
 
@@ -134,27 +131,16 @@ namespace Olymp.Sdk.ViewModels
 
         public bool IsChildlessRoot { get; set; }
 
-        public virtual string AutomationId
-        {
-            get
-            {
-                return id;
-            }
-        }
+        public abstract string AutomationId { get; }
     }
 
+    // The stand-in shows no start page: it keeps only what opens the page.
     public class StartPageTask
     {
         public StartPageTask(string text, string toolTip, ViewModelProxy proxy)
         {
-            Text = text;
-            ToolTip = toolTip;
             Proxy = proxy;
         }
-
-        public string Text { get; }
-
-        public string ToolTip { get; }
 
         public ViewModelProxy Proxy { get; }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using Nero.Framework.Burn.ViewModel;
 using Nero.License;
 using Olymp.Plugins.DiscCopy.Properties;
@@ -18,20 +19,27 @@ namespace Olymp.Plugins.DiscCopy.Tests
         private const string SkipWarningOnCancel = "SkipWarningOnCancel";
 
         [Fact]
-        public void CopiesTheSourceDiscToABlankDiscInAnotherDrive()
+        public void CopiesTheSourceDiscOnceForEachBlankDisc()
         {
-            var source = Drive(NewDisc(200000));
-            var target = Drive(NewDisc(0));
-            var page = OpenPage(source, target);
+            var firstCopy = NewDisc(0);
+            var page = OpenPage(NewDisc(200000), firstCopy);
             var operation = page.DiscCopyOperation;
-            operation.TargetDevice = target;
+            var target = operation.TargetDevice;
+            operation.NumberOfCopies = 2;
             var leftover = Path.GetTempFileName();
             Settings.Default.LastTempFiles = new StringCollection() { leftover };
 
             operation.CopyCommand.Execute(null);
+            Assert.Null(target.CurrentDiscInDrive);
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_WAITING_FOR_TARGET_DISC, operation.InfoMessage);
+            target.CurrentDiscInDrive = NewDisc(10);
+            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_NOT_WRITABLE, operation.InfoMessage);
+            target.CurrentDiscInDrive = NewDisc(0);
 
             Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_COPY_SUCCESSFUL, operation.InfoMessage);
-            Assert.Equal(File.ReadAllBytes(source.CurrentDiscInDrive.FilePath), File.ReadAllBytes(target.CurrentDiscInDrive.FilePath));
+            var data = File.ReadAllBytes(operation.SourceDevice.CurrentDiscInDrive.FilePath);
+            Assert.Equal(data, File.ReadAllBytes(firstCopy.FilePath));
+            Assert.Equal(data, File.ReadAllBytes(target.CurrentDiscInDrive.FilePath));
             Assert.False(File.Exists(leftover) || File.Exists(operation.BurnContext.ImageFile));
             Assert.Empty(Settings.Default.LastTempFiles);
             Assert.True(page.CanFadeInfoMessage);
@@ -40,30 +48,6 @@ namespace Olymp.Plugins.DiscCopy.Tests
             page.Activate();
             Assert.Null(operation.InfoMessage);
             Assert.Equal(0, operation.CurrentProgress);
-        }
-
-        [Fact]
-        public void EachFurtherCopyWaitsForABlankDisc()
-        {
-            var source = Drive(NewDisc(100000));
-            var target = Drive(NewDisc(0));
-            var firstCopy = target.CurrentDiscInDrive;
-            var operation = OpenPage(source, target).DiscCopyOperation;
-            operation.TargetDevice = target;
-            operation.NumberOfCopies = 2;
-
-            operation.CopyCommand.Execute(null);
-            Assert.Null(target.CurrentDiscInDrive);
-            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_WAITING_FOR_TARGET_DISC, operation.InfoMessage);
-
-            target.CurrentDiscInDrive = NewDisc(10);
-            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_NOT_WRITABLE, operation.InfoMessage);
-
-            target.CurrentDiscInDrive = NewDisc(0);
-            Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_COPY_SUCCESSFUL, operation.InfoMessage);
-            var data = File.ReadAllBytes(source.CurrentDiscInDrive.FilePath);
-            Assert.Equal(data, File.ReadAllBytes(firstCopy.FilePath));
-            Assert.Equal(data, File.ReadAllBytes(target.CurrentDiscInDrive.FilePath));
         }
 
         [Theory]
@@ -76,9 +60,7 @@ namespace Olymp.Plugins.DiscCopy.Tests
         [InlineData(1L << 21, 0L, MediaType.DVD, "ERROR_DISC_LOWER_CAPACITY")]
         public void RefusesDiscsThatDontFitBeforeReading(long sourceLength, long targetLength, MediaType targetType, string message)
         {
-            var target = Drive(NewDisc(targetLength, targetType));
-            var operation = OpenPage(Drive(NewDisc(sourceLength)), target).DiscCopyOperation;
-            operation.TargetDevice = target;
+            var operation = OpenPage(NewDisc(sourceLength), NewDisc(targetLength, targetType)).DiscCopyOperation;
 
             operation.CopyCommand.Execute(null);
 
@@ -89,17 +71,15 @@ namespace Olymp.Plugins.DiscCopy.Tests
         [Fact]
         public void AnUnreadableSourceEndsTheCopyWithoutBurning()
         {
-            var source = Drive(NewDisc(10));
-            var target = Drive(NewDisc(0));
-            var operation = OpenPage(source, target).DiscCopyOperation;
-            operation.TargetDevice = target;
+            var operation = OpenPage(NewDisc(10), NewDisc(0)).DiscCopyOperation;
+            var sourceFile = operation.SourceDevice.CurrentDiscInDrive.FilePath;
             // The disc turns unreadable once the checks have passed.
-            operation.PropertyChanged += (sender, e) => File.Delete(source.CurrentDiscInDrive.FilePath);
+            operation.PropertyChanged += (sender, e) => File.Delete(sourceFile);
 
             operation.CopyCommand.Execute(null);
 
             Assert.Equal(Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_NOT_READABLE_OR_COPY_PROTECTED, operation.InfoMessage);
-            Assert.Equal(0, target.CurrentDiscInDrive.Size);
+            Assert.Equal(0, operation.TargetDevice.CurrentDiscInDrive.Size);
         }
 
         // Eject stands for the wait for a blank disc, which is cancelled before one is inserted.
@@ -109,8 +89,7 @@ namespace Olymp.Plugins.DiscCopy.Tests
         [InlineData(ActionType.Burn, "BURN_USER_ABORT")]
         public void CancelEndsTheCopy(ActionType cancelledAction, string message)
         {
-            var drive = Drive(NewDisc(300000));
-            var operation = OpenPage(drive).DiscCopyOperation;
+            var operation = OpenPage(NewDisc(300000)).DiscCopyOperation;
             operation.PropertyChanged += (sender, e) =>
             {
                 if (operation.CurrentProgress > 0 && operation.BurnContext.CurrentAction.ActionType == cancelledAction)
@@ -125,7 +104,7 @@ namespace Olymp.Plugins.DiscCopy.Tests
                 operation.CancelCommand.Execute(SkipWarningOnCancel);
             }
 
-            drive.CurrentDiscInDrive = NewDisc(0);
+            operation.TargetDevice.CurrentDiscInDrive = NewDisc(0);
 
             Assert.Equal(Strings.ResourceManager.GetString("IDS_DISCCOPYPLUGIN_" + message), operation.InfoMessage);
             Assert.False(operation.CancelCommand.CanExecute(null));
@@ -144,7 +123,7 @@ namespace Olymp.Plugins.DiscCopy.Tests
         }
 
         [Fact]
-        public void TheBurningApplicationThatIsNotInstalledIsReportedUnopened()
+        public void TheBurningApplicationIsReportedUnopened()
         {
             var page = OpenPage();
             var output = new StringWriter();
@@ -156,25 +135,21 @@ namespace Olymp.Plugins.DiscCopy.Tests
             Assert.Contains(Sdk.Resources.Strings.IDS_BURNING_ROM_APP_NOT_OPENED, output.ToString());
         }
 
-        // The test's handler runs before the page's, so that reading never advertises and burning
-        // runs in burnPhase.
+        // The copy runs in burnPhase, set by a handler that runs before the page's.
         [Theory]
         [InlineData(false, SubBurnPhase.Burning, false)]
         [InlineData(true, SubBurnPhase.Idle, false)]
         [InlineData(true, SubBurnPhase.Burning, true)]
         public void AdvertisesWhenLicensedAndBurning(bool licensed, SubBurnPhase burnPhase, bool advertised)
         {
-            var target = Drive(NewDisc(0));
-            var page = OpenPage(Drive(NewDisc(200000)), target);
+            var page = OpenPage(NewDisc(200000), NewDisc(0));
             var operation = page.DiscCopyOperation;
-            operation.TargetDevice = target;
             page.Deactivate();
             operation.PropertyChanged += (sender, e) =>
             {
-                var context = operation.BurnContext;
-                if (e.PropertyName == nameof(operation.CurrentProgress) && context.CurrentAction != null)
+                if (operation.BurnContext != null)
                 {
-                    context.CurrentSubBurnPhase = context.CurrentAction.ActionType == ActionType.Burn ? burnPhase : SubBurnPhase.Idle;
+                    operation.BurnContext.CurrentSubBurnPhase = burnPhase;
                 }
             };
             page.Activate();
@@ -203,11 +178,6 @@ namespace Olymp.Plugins.DiscCopy.Tests
             Assert.Equal("Drive: " + label, name);
         }
 
-        private static OpticalDevice Drive(Disc disc)
-        {
-            return new OpticalDevice() { CurrentDiscInDrive = disc };
-        }
-
         // A disc of 1 MB capacity, whose file holds length bytes; null for a negative length.
         private static Disc NewDisc(long length, MediaType mediaType = MediaType.DVD)
         {
@@ -227,12 +197,15 @@ namespace Olymp.Plugins.DiscCopy.Tests
             return new Disc(mediaType, 1 << 20, path);
         }
 
-        private static DiscCopyViewModel OpenPage(params OpticalDevice[] drives)
+        // Opens the page as the host does, with a drive for each disc; the last drive is the target.
+        private static DiscCopyViewModel OpenPage(params Disc[] discs)
         {
             BurnApi.Engine.Devices.Clear();
-            BurnApi.Engine.Devices.AddRange(drives);
+            BurnApi.Engine.Devices.AddRange(discs.Select(disc => new OpticalDevice() { CurrentDiscInDrive = disc }));
             var host = new PluginHost(typeof(DiscCopyViewModel).Assembly);
-            return (DiscCopyViewModel)host.Open(host.GetExport<SidebarCategory>().Proxy);
+            var page = (DiscCopyViewModel)host.Open(host.GetExport<SidebarCategory>().Proxy);
+            page.DiscCopyOperation.TargetDevice = BurnApi.Engine.Devices.LastOrDefault();
+            return page;
         }
     }
 }

@@ -33,9 +33,8 @@ namespace Olymp.Plugins.DiscCopy.Model
         private int currentProgress;
         private bool isActive;
 
-        // The running copy: what the target discs are checked against, and how far it got.
-        private MediaType sourceMediaType;
-        private long sourceSize;
+        // What the running copy checks target discs against, and how far it got.
+        private Disc sourceDisc;
         private int copiesMade;
         private bool isWaitingForTargetDisc;
         private bool isCancelling;
@@ -191,6 +190,9 @@ namespace Olymp.Plugins.DiscCopy.Model
 
         private void Copy()
         {
+            // The messages of this copy must not fade before it ends.
+            owner.CanFadeInfoMessage = false;
+
             if (Settings.Default.LastTempFiles == null)
             {
                 Settings.Default.LastTempFiles = new StringCollection();
@@ -199,7 +201,8 @@ namespace Olymp.Plugins.DiscCopy.Model
             // Images that are still listed belong to a copy that never ended.
             DeleteTempFiles();
 
-            var refusal = CheckBeforeReading(SourceDevice.CurrentDiscInDrive);
+            sourceDisc = SourceDevice.CurrentDiscInDrive;
+            var refusal = CheckBeforeReading();
             if (refusal != null)
             {
                 InfoMessage = refusal;
@@ -216,30 +219,27 @@ namespace Olymp.Plugins.DiscCopy.Model
             IsActive = true;
 
             BurnContext = new BurnContext(BurnApi.Model) { SourceDevice = SourceDevice, ImageFile = imageFile };
-            BurnContext.Actions.DataIso.ProgressChanged += ReportProgress;
-            BurnContext.Actions.Burn.ProgressChanged += ReportProgress;
+            BurnContext.Actions.DataIso.ProgressChanged += (percent) => CurrentProgress = percent;
+            BurnContext.Actions.Burn.ProgressChanged += (percent) => CurrentProgress = percent;
             BurnContext.Actions.DataIso.Completed += DataIso_Completed;
             BurnContext.Actions.Burn.Completed += Burn_Completed;
 
             StartAction(BurnContext.Actions.DataIso);
         }
 
-        private string CheckBeforeReading(Disc sourceDisc)
+        private string CheckBeforeReading()
         {
             if (sourceDisc == null || SourceDevice.DiscRecognitionStatus != DiscRecognitionStatus.Ready)
             {
                 return Strings.IDS_DISCCOPYPLUGIN_INSERT_SOURCE_DISC;
             }
 
-            sourceMediaType = sourceDisc.CurrentMediaType;
-            sourceSize = sourceDisc.Size;
-
             if (sourceDisc.Sessions.Count == 0 && sourceDisc.Tracks.Count == 0)
             {
                 return Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_EMPTY_SOURCE;
             }
 
-            if (new DriveInfo(Path.GetTempPath()).AvailableFreeSpace < sourceSize)
+            if (new DriveInfo(Path.GetTempPath()).AvailableFreeSpace < sourceDisc.Size)
             {
                 return Strings.IDS_DISCCOPYPLUGIN_ERROR_NOT_ENOUGH_SPACE_FOR_TEMP_IMAGE;
             }
@@ -261,23 +261,18 @@ namespace Olymp.Plugins.DiscCopy.Model
                 return Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_NOT_WRITABLE;
             }
 
-            if (disc.CurrentMediaType != sourceMediaType)
+            if (disc.CurrentMediaType != sourceDisc.CurrentMediaType)
             {
                 return Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_FORMAT_IS_INCOMPATIBLE;
             }
 
-            return disc.Capacity < sourceSize ? Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_LOWER_CAPACITY : null;
+            return disc.Capacity < sourceDisc.Size ? Strings.IDS_DISCCOPYPLUGIN_ERROR_DISC_LOWER_CAPACITY : null;
         }
 
         private void StartAction(BurnAction action)
         {
             CurrentProgress = 0;
             action.Start();
-        }
-
-        private void ReportProgress(int percent)
-        {
-            CurrentProgress = percent;
         }
 
         private void DataIso_Completed(bool success)
