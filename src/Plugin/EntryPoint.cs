@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Windows;
@@ -9,16 +10,12 @@ using Olymp.Sdk.ViewModels;
 namespace Olymp.Plugins.DiscCopy.Plugin
 {
     /// <summary>
-    /// The class that the host loads: it hands the host the sidebar category and the start-page
-    /// task that open the Disc Copy page.
+    /// Hands the host the sidebar category and the start-page task that open the page.
     /// </summary>
     [Export(typeof(IPlugin))]
     public class EntryPoint : IPlugin
     {
-        /// <summary>
-        /// Raised when the host's main window is about to close; a handler cancels it to keep the
-        /// window open.
-        /// </summary>
+        // A handler cancels it to keep the host's main window open.
         public static event CancelEventHandler MainWindowClosing;
 
         [Export(typeof(SidebarCategory))]
@@ -42,6 +39,9 @@ namespace Olymp.Plugins.DiscCopy.Plugin
         public void Initialize()
         {
             Application.Current.MainWindow.Closing += (sender, e) => MainWindowClosing?.Invoke(sender, e);
+
+            // The page's view, which the host shows for DiscCopyViewModel.
+            Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("/Olymp.Plugins.DiscCopy;component/Views/DiscCopyView.xaml", UriKind.Relative) });
         }
     }
 }
