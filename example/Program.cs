@@ -20,7 +20,13 @@ namespace Olymp.Plugins.DiscCopy.Example
             // EntryPoint.Initialize is not called: it needs a WPF main window, which Mono lacks.
             var host = new PluginHost(typeof(DiscCopyViewModel).Assembly);
             var operation = ((DiscCopyViewModel)host.Open(host.GetExport<SidebarCategory>().Proxy)).DiscCopyOperation;
-            operation.PropertyChanged += (sender, e) => Console.WriteLine(operation.InfoMessage ?? operation.CurrentProgress + "%");
+            operation.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(operation.InfoMessage) || e.PropertyName == nameof(operation.CurrentProgress))
+                {
+                    Console.WriteLine(operation.InfoMessage ?? operation.CurrentProgress + "%");
+                }
+            };
 
             operation.SourceDevice = source;
             operation.TargetDevice = target;
