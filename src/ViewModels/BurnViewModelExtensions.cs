@@ -58,7 +58,7 @@ namespace Olymp.Plugins.DiscCopy.ViewModels
                 // With recognition Ready but no disc in the drive, nothing is appended.
                 if (mediaInDevice != null)
                 {
-                    name += (mediaInDevice.CurrentMediaType.ToString());
+                    name += mediaInDevice.CurrentMediaType.ToString();
                     // A disc counts as empty only when it has neither sessions nor tracks.
                     name += mediaInDevice.Sessions.Count == 0 && mediaInDevice.Tracks.Count == 0 ? " Empty" : " Non empty";
                 }
